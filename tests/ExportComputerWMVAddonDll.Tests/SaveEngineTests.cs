@@ -34,18 +34,9 @@ namespace ExportComputerWMVAddonDll.Tests
 
             m_Engine.InitSaveSettings();
 
-            uint nWidth, nHeight, nIndex, nDefault;
-            float fFrameRate;
-            string strDesc;
-            m_Engine.GetVideoFormatWidth(out nWidth);
-            m_Engine.GetVideoFormatHeight(out nHeight);
-            m_Engine.GetVideoFormatFrameRate(out fFrameRate);
-            m_Engine.GetAudioFormatDescription(out strDesc);
-            Assert.Equal(720u, nWidth);
-            Assert.Equal(540u, nHeight);
-            Assert.Equal(29.97f, fFrameRate);
-            Assert.Equal("64 kbps, 44 kHz, stereo CBR", strDesc);
+            AssertFormat(720, 540, 29.97f, "64 kbps, 44 kHz, stereo CBR");
             // what the dialog's Default button puts back
+            uint nIndex, nDefault;
             m_Engine.GetSelectedAudioCompressor(out nIndex);
             m_Engine.GetDefaultSelectedAudioCompressor(out nDefault);
             Assert.Equal(nDefault, nIndex);
@@ -72,17 +63,7 @@ namespace ExportComputerWMVAddonDll.Tests
 
             SetChoices(0, 2, 2, 0, 1);
             m_Engine.InitSaveSettings();
-            uint nWidth, nHeight;
-            float fFrameRate;
-            string strDesc;
-            m_Engine.GetVideoFormatWidth(out nWidth);
-            m_Engine.GetVideoFormatHeight(out nHeight);
-            m_Engine.GetVideoFormatFrameRate(out fFrameRate);
-            m_Engine.GetAudioFormatDescription(out strDesc);
-            Assert.Equal(480u, nWidth);
-            Assert.Equal(360u, nHeight);
-            Assert.Equal(30f, fFrameRate);
-            Assert.Equal("20 kbps, 22 kHz, mono CBR", strDesc);
+            AssertFormat(480, 360, 30f, "20 kbps, 22 kHz, mono CBR");
         }
 
         [Fact]
@@ -175,6 +156,24 @@ namespace ExportComputerWMVAddonDll.Tests
             m_Engine.SetSelectedAudioCompressor(1);
             m_Engine.GetSelectedAudioFormat(out nFormat);
             Assert.Equal(1u, nFormat);
+        }
+
+        /// <summary>
+        /// The video and audio format as the tab reads them
+        /// </summary>
+        private void AssertFormat(uint nWidth, uint nHeight, float fFrameRate, string strDesc)
+        {
+            uint nFormatWidth, nFormatHeight;
+            float fFormatFrameRate;
+            string strFormatDesc;
+            m_Engine.GetVideoFormatWidth(out nFormatWidth);
+            m_Engine.GetVideoFormatHeight(out nFormatHeight);
+            m_Engine.GetVideoFormatFrameRate(out fFormatFrameRate);
+            m_Engine.GetAudioFormatDescription(out strFormatDesc);
+            Assert.Equal(nWidth, nFormatWidth);
+            Assert.Equal(nHeight, nFormatHeight);
+            Assert.Equal(fFrameRate, fFormatFrameRate);
+            Assert.Equal(strDesc, strFormatDesc);
         }
 
         /// <summary>
