@@ -138,9 +138,10 @@ namespace ExportComputerWMVAddonLib
         /// </summary>
         public void SetSelectedVideoSize(uint nIndex)
         {
+            uint[,] nSizes = GetVideoSizes();
             m_nVideoSize = nIndex;
-            m_nWidth = GetVideoSizes()[nIndex, 0];
-            m_nHeight = GetVideoSizes()[nIndex, 1];
+            m_nWidth = nSizes[nIndex, 0];
+            m_nHeight = nSizes[nIndex, 1];
         }
 
         public void GetSelectedVideoFrameRate(out uint nIndex)
