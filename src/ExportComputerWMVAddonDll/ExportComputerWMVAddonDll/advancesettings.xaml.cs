@@ -212,6 +212,9 @@ namespace ExportComputerWMVAddonDll
 
         private void wndAdvanceSettings_Closed(object sender, EventArgs e)
         {
+            //Puts back the saved settings in the shared engine, so that choices
+            //made in the dialog and not stored with OK are dropped
+            SaveEngine.m_ExportComputerWMVEngine.LoadAdvancedSetting(this._bInComputerTab);
         }
 
         private void PopulateAudioFormat()
