@@ -58,11 +58,11 @@ namespace ExportComputerWMVAddonLib
         void InitSaveSettings();
 
         // Estimate, save and usage log
-        void SetTotalTalmedorDuration(float fDuration);
+        void SetTotalMovieDuration(float fDuration);
         void GetEstimateFileSize(out float fSize);
         void StoreSaveSettings(bool bOldApp);
         void GetSaveSettingsFile(out string strPath);
-        void GetTalmedorExtension(out string strExtension);
-        void LogUsageProfile(uint nTalmedorCount, string strFilePath);
+        void GetMovieExtension(out string strExtension);
+        void LogUsageProfile(uint nMovieCount, string strFilePath);
     }
 }

@@ -326,7 +326,7 @@ namespace ExportComputerWMVAddonLib
         #endregion
 
         #region Estimate, save and usage log
-        public void SetTotalTalmedorDuration(float fDuration)
+        public void SetTotalMovieDuration(float fDuration)
         {
             m_fTotalDuration = fDuration;
         }
@@ -354,7 +354,7 @@ namespace ExportComputerWMVAddonLib
             strPath = GetFilePath(m_strSaveSettingsFile);
         }
 
-        public void GetTalmedorExtension(out string strExtension)
+        public void GetMovieExtension(out string strExtension)
         {
             strExtension = ".wmv";
         }
@@ -362,9 +362,9 @@ namespace ExportComputerWMVAddonLib
         /// <summary>
         /// Appends a line with the count, the path and the settings used to the usage log
         /// </summary>
-        public void LogUsageProfile(uint nTalmedorCount, string strFilePath)
+        public void LogUsageProfile(uint nMovieCount, string strFilePath)
         {
-            string strLine = DateTime.Now.ToString("s") + "\t" + nTalmedorCount + "\t" + strFilePath
+            string strLine = DateTime.Now.ToString("s") + "\t" + nMovieCount + "\t" + strFilePath
                 + "\t" + string.Join("; ", GetSaveSettings());
             File.AppendAllText(GetFilePath(m_strUsageLogFile), strLine + Environment.NewLine);
         }

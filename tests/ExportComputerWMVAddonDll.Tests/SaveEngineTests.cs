@@ -92,12 +92,12 @@ namespace ExportComputerWMVAddonDll.Tests
         {
             float fSize;
             SetChoices(0, 2, 2, 0, 1);
-            m_Engine.SetTotalTalmedorDuration(60);
+            m_Engine.SetTotalMovieDuration(60);
             m_Engine.GetEstimateFileSize(out fSize);
             Assert.Equal((2000000 + 64000) * 60 / 8, fSize);
 
             m_Engine.SetSelectedAudioFormat(2);
-            m_Engine.SetTotalTalmedorDuration(30);
+            m_Engine.SetTotalMovieDuration(30);
             m_Engine.GetEstimateFileSize(out fSize);
             Assert.Equal((2000000 + 128000) * 30 / 8, fSize);
         }
@@ -111,7 +111,7 @@ namespace ExportComputerWMVAddonDll.Tests
 
             string strPath, strExtension;
             m_Engine.GetSaveSettingsFile(out strPath);
-            m_Engine.GetTalmedorExtension(out strExtension);
+            m_Engine.GetMovieExtension(out strExtension);
             Assert.Equal(new string[]
             {
                 "VideoCompressor=Windows Media Video 8", "Width=854", "Height=480", "FrameRate=25", "VideoBitRate=2000000",

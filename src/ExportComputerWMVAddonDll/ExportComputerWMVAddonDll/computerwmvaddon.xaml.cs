@@ -89,7 +89,7 @@ namespace ExportComputerWMVAddonDll
         }
         public void SetTotalTalmedorDuration(float fDur)
         {
-            m_fTotalTalmedorDuration = fDur;
+            m_fTotalMovieDuration = fDur;
         }
         public void SetTalmedorAspectInfo(int nARInfo)
         {
@@ -142,7 +142,7 @@ namespace ExportComputerWMVAddonDll
         public float GetEstimateTalmedorSize()
         {
             float fSize = 0;
-            SaveEngine.m_ExportComputerWMVEngine.SetTotalTalmedorDuration(m_fTotalTalmedorDuration);
+            SaveEngine.m_ExportComputerWMVEngine.SetTotalMovieDuration(m_fTotalMovieDuration);
             SaveEngine.m_ExportComputerWMVEngine.GetEstimateFileSize(out fSize);
             return fSize;
         }
@@ -161,7 +161,7 @@ namespace ExportComputerWMVAddonDll
         public string GetSaveExtension()
         {
             string sRet = ".wmv";
-            SaveEngine.m_ExportComputerWMVEngine.GetTalmedorExtension(out sRet);
+            SaveEngine.m_ExportComputerWMVEngine.GetMovieExtension(out sRet);
             return sRet;
         }
 
@@ -171,9 +171,9 @@ namespace ExportComputerWMVAddonDll
         }
 
 
-        public void LogUsageProfile(uint nTalmedorCount, string bstFilePath)
+        public void LogUsageProfile(uint nMovieCount, string bstFilePath)
         {
-            SaveEngine.m_ExportComputerWMVEngine.LogUsageProfile(nTalmedorCount, bstFilePath);
+            SaveEngine.m_ExportComputerWMVEngine.LogUsageProfile(nMovieCount, bstFilePath);
         }
 
         public void SetResourcesCulture(System.Globalization.CultureInfo ci)
@@ -192,7 +192,7 @@ namespace ExportComputerWMVAddonDll
         /// </summary>
         private AdvanceSettings wndAdvSettings;
 
-        private float m_fTotalTalmedorDuration;
+        private float m_fTotalMovieDuration;
 
         private bool _bInComputerTab = false;
 
